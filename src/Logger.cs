@@ -12,7 +12,11 @@ namespace Updater
 			this.logPath = logPath;
 		}
 		public void Debug(string message)
-		{			
+		{
+			using (var writer = new StreamWriter(logPath, true, Encoding.UTF8)) 
+			{
+				writer.WriteLine(DateTime.Now + " DEBUG - " + message);
+			}
 		}
 		public void Fatal(string message, Exception exc)
 		{

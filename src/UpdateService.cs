@@ -19,7 +19,7 @@ namespace Updater
 			log.Debug("Запуск установки");
 			try 
 			{
-				Process.Start(new ProcessStartInfo(app));
+				Process.Start(new ProcessStartInfo(app, "\"" + string.Join("\" \"", arguments) + "\""));
 				log.Debug("Инсталлятор успешно запущен");
 				// The process ends right after a successful launch.
 				Environment.Exit(0);

@@ -50,4 +50,20 @@ public class UpdaterTests
 			p.Kill(true);
 		}
 	}
+
+	[Fact]
+	public void InstallerGetsItsArgumentsAndRunIsLogged()
+	{
+		var log = Path.Combine(dir, "u.log");
+		var setup = Path.Combine(dir, "setup.sh");
+		var output = Path.Combine(dir, "args.txt");
+		File.WriteAllText(setup, $"#!/bin/sh\nprintf '%s\\n' \"$@\" > {output}.tmp && mv {output}.tmp {output}\n");
+		File.SetUnixFileMode(setup, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+		var p = Start("upd", log, setup, "a b", "c");
+		p.WaitForExit();
+		Assert.Equal(0, p.ExitCode);
+		Assert.True(WaitFor(() => File.Exists(output)));
+		Assert.Equal(new[] { "a b", "c" }, File.ReadAllLines(output));
+		Assert.Matches("DEBUG - Запуск установки\r?\n.*DEBUG - Инсталлятор успешно запущен", File.ReadAllText(log));
+	}
 }
