@@ -27,6 +27,7 @@ namespace Updater
 			catch (Exception exc) 
 			{
 				log.Fatal("Не удалось запустить инсталлятор", exc);
+				Environment.Exit(1);
 			}
 		}
 	}

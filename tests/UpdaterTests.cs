@@ -42,12 +42,13 @@ public class UpdaterTests
 		var p = Start("upd", log, Path.Combine(dir, "missing"), "x");
 		try
 		{
-			Assert.True(WaitFor(() => File.Exists(log) && File.ReadAllText(log).Contains("Exception")));
+			Assert.True(p.WaitForExit(30000));
+			Assert.Equal(1, p.ExitCode);
 			Assert.Matches("FATAL - Не удалось запустить инсталлятор\r?\n.*Exception", File.ReadAllText(log));
 		}
 		finally
 		{
-			p.Kill(true);
+			if (!p.HasExited) p.Kill(true);
 		}
 	}
 
