@@ -24,7 +24,7 @@ namespace Updater
 				Console.WriteLine("  {0} <mutex_name> <log_file_path> <app> <app_args>", Assembly.GetEntryAssembly().GetName().Name);
 				return;
 			}
-			var mutex = args[0];
+			var mutexName = args[0];
 			var log = new Logger(args[1]);
 			try 
 			{				
@@ -33,11 +33,11 @@ namespace Updater
 					bool createdNew;
 					// Asks for initial ownership; if the main application still holds the named
 					// mutex, createdNew is false and WaitOne blocks until it is released.
-					var m = new Mutex(true, mutex, out createdNew);
+					var mutex = new Mutex(true, mutexName, out createdNew);
 					if (!createdNew) 
 					{
 						log.Debug("Ожидание завершения программы");
-						m.WaitOne();
+						mutex.WaitOne();
 					}
 				}
 				catch (AbandonedMutexException) 
