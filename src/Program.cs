@@ -7,7 +7,7 @@ namespace Updater
 {
     internal static class Program
     {
-		private static UpdateService monitor;
+		private static UpdateService updateService;
 
 		/// <summary>
         /// The main entry point for the application.
@@ -51,8 +51,8 @@ namespace Updater
 					arguments[i] = args[i + 3];
 				}
 				log.Debug("Запуск " + Assembly.GetEntryAssembly().FullName + ": app = " + app);
-				monitor = new UpdateService(log, app, arguments);
-				monitor.Start();
+				updateService = new UpdateService(log, app, arguments);
+				updateService.Start();
 				// Reached only when Start did not end the process.
 				Application.Run();
             }
